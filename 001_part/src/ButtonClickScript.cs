@@ -325,7 +325,7 @@ public class ButtonClickScript : MonoBehaviour
             gameObject.transform.Find("Unlock").gameObject.SetActive(true);
             gameObject.transform.Find("Price").gameObject.SetActive(true);
             gameObject.transform.Find("Price").gameObject.GetComponentInChildren<Text>().text = 100000 * indx * 15 + string.Empty;
-            if (int.Parse(PlayerPrefs.GetString("money")) < 100000 * indx * 15)
+            if (int.Parse(PlayerPrefs.GetString("money", "0")) < 100000 * indx * 15)
             {
                 // Only this branch checks for the Selectable; the else branch assumes it is
                 // present.
@@ -382,12 +382,11 @@ public class ButtonClickScript : MonoBehaviour
         {
             return PlayerPrefs.GetInt("weapon" + indx) == 1 ? true : false;
         }
-        return false;
+        return indx == 1;
     }
 
     /// <summary>
-    /// The weapon argument is not read. If Gun3 is visible, Levels.selectedGun keeps its previous
-    /// value.
+    /// The weapon argument is not read.
     /// </summary>
     public void startGame(int weapon) {
         if (canvas.transform.Find("Weapons").gameObject.transform.Find("Gun1").gameObject.activeSelf)
@@ -398,11 +397,15 @@ public class ButtonClickScript : MonoBehaviour
         {
             Levels.selectedGun = 2;
         }
+        else
+        {
+            Levels.selectedGun = 3;
+        }
         Debug.Log(Levels.selectedGun);
 
         loading.SetActive(true);
         canvas.transform.Find("Weapons").gameObject.SetActive(false);
-        Application.LoadLevel("Main");
+        loadOp = Application.LoadLevelAsync("Main");
     }
 
     /// <summary>
@@ -428,8 +431,7 @@ public class ButtonClickScript : MonoBehaviour
     {
         if (loadOp != null)
         {
-            // progress runs from 0 to 1, so the logged figure is a fraction and not a percent.
-            string str = "Loading " + loadOp.progress.ToString() + "%";
+            string str = "Loading " + (loadOp.progress * 100).ToString() + "%";
             Debug.Log(str);
         }
     }

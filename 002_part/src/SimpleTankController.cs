@@ -4,6 +4,9 @@ using UnityEngine;
 [Serializable]
 public partial class SimpleTankController : MonoBehaviour
 {
+    public float forwardRate;
+    public float turnRate;
+
     public SimpleTankController()
     {
         forwardRate = 3;
