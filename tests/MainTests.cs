@@ -67,6 +67,7 @@ public class MainTests : GameTest
         var position = plane.position;
 
         Run("frame 498");
+        Assert.True(plane.forward.y < -0.9f);
         Assert.Equal(position.z, plane.position.z);
         Assert.NotNull(Find("Level/Plane1"));
         Assert.DoesNotContain("Explosion", Run("frame"));
@@ -76,17 +77,17 @@ public class MainTests : GameTest
     }
 
     [Fact]
-    public void FloorTriggerExplodesAtOnceButFloorCollisionOnlyRemoves()
+    public void FloorTriggerOrCollisionExplodesAtOnce()
     {
-        Run("Level/Plane1 setLostControl", "Level/Plane1 OnCollisionEnter Floor");
-        var log = Run("frame 502");
+        Run("Level/Plane1 setLostControl");
+        var log = Run("Level/Plane1 OnCollisionEnter Floor", "frame 502");
         Assert.Null(Find("Level/Plane1"));
-        Assert.DoesNotContain("Explosion", log);
-        Assert.False(PlayerPrefs.HasKey("money"));
+        Assert.Single(log.Split('\n'), line => line.StartsWith("Explosion"));
+        Assert.Equal("500000", PlayerPrefs.GetString("money"));
 
         Run("Level/Plane2 OnTriggerEnter Floor");
         Assert.Contains("Explosion", Run("frame"));
-        Assert.Equal("500000", PlayerPrefs.GetString("money"));
+        Assert.Equal("1000000", PlayerPrefs.GetString("money"));
     }
 
     [Fact]
@@ -96,7 +97,7 @@ public class MainTests : GameTest
         Assert.Equal("500000", PlayerPrefs.GetString("money"));
         Assert.NotNull(Find("Level"));
 
-        Run("Level/Plane2 OnTriggerEnter Floor", "frame");
+        Run("Level/Plane2 OnTriggerEnter Floor", "frame 2");
         Assert.Equal("1000000", PlayerPrefs.GetString("money"));
         Assert.Equal(2, PlayerPrefs.GetInt("level"));
         Assert.True(Levels.returnLevelSelectDialog);

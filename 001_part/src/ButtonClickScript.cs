@@ -25,10 +25,10 @@ public class ButtonClickScript : MonoBehaviour
     
 
     /// <summary>
-    /// OnValidate runs in the editor when the component is loaded or changed, so the level select
-    /// dialog is reopened whenever Levels.returnLevelSelectDialog is set.
+    /// Start runs when the menu scene is loaded, so the level select dialog is reopened whenever
+    /// Levels.returnLevelSelectDialog is set.
     /// </summary>
-    void OnValidate() {
+    void Start() {
         if (Levels.returnLevelSelectDialog) {
             playBtnClicked(canvas);
         }
@@ -409,8 +409,7 @@ public class ButtonClickScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Any exception from a missing child is swallowed, which is the case when OnValidate calls
-    /// this before the hierarchy exists.
+    /// Any exception from a missing child is swallowed.
     /// </summary>
     public void playBtnClicked(GameObject menu) {
         try

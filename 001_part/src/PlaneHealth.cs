@@ -39,7 +39,7 @@ public class PlaneHealth : MonoBehaviour
 			var rotation = transform.rotation;
 		}
 
-		if (isDamaged && currentTime < Time.deltaTime * damageAngle)
+		if (isDamaged && currentTime < damageAngle)
 		{
 			gameObject.transform.Rotate(Vector3.Lerp(new Vector3(0, 0, 0), new Vector3(90, 0, 0), damageAngle * Time.deltaTime));
 			
@@ -140,7 +140,7 @@ public class PlaneHealth : MonoBehaviour
 		
 		if (collision.collider.gameObject.tag == "floor")
 		{
-			Destroy(gameObject);
+			destroy();
 		}
 	}
 

@@ -44,7 +44,7 @@ namespace UnityEngine.SceneManagement
         // The build's scene list: each name with the code that fills the scene.
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
-        // Removes every object, fills the scene, then sends OnValidate as Unity does on load.
+        // Removes every object, then fills the scene.
         public static void LoadScene(string sceneName)
         {
             foreach (var o in Engine.roots.ToList()) Engine.Remove(o);
@@ -53,7 +53,6 @@ namespace UnityEngine.SceneManagement
             Engine.loads.Clear();
             Engine.pendingScene = null;
             scenes[sceneName]();
-            foreach (var b in Engine.objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList()) b.Send("OnValidate");
         }
     }
 }
