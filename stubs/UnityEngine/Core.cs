@@ -108,8 +108,8 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add((this, methodName, Engine.frameCount + (int)Math.Round(time / Time.deltaTime)));
 
-        internal void Send(string message, params object[] args) =>
-            GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
+        internal void Send(string message) =>
+            GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
     }
 
     public class Transform : Component, IEnumerable
