@@ -32,16 +32,9 @@ public class PlaneHealth : MonoBehaviour
 
 	// Update is called once per frame
 	void Update () {
-		var particleSystems = GetComponentsInChildren<ParticleSystem>();
-
-		foreach (var particleSystem in particleSystems)
-		{
-			var rotation = transform.rotation;
-		}
-
 		if (isDamaged && currentTime < damageAngle)
 		{
-			gameObject.transform.Rotate(Vector3.Lerp(new Vector3(0, 0, 0), new Vector3(90, 0, 0), damageAngle * Time.deltaTime));
+			gameObject.transform.Rotate(Vector3.Lerp(Vector3.zero, new Vector3(90, 0, 0), damageAngle * Time.deltaTime));
 			
 			currentTime += Time.deltaTime;
 		}
@@ -52,7 +45,7 @@ public class PlaneHealth : MonoBehaviour
 		// Body hits count double: 50 damage removes 100 health.
 		health -= damage * 2;
 
-		var damageSystem = Instantiate(damageSmokeWing, collisionPoint, transform.rotation) as ParticleSystem;
+		var damageSystem = Instantiate(damageSmokeWing, collisionPoint, transform.rotation);
 		damageSystem.transform.parent = transform;
 		damageSystem.transform.Rotate(new Vector3(0, 180, 0));
 
@@ -60,7 +53,7 @@ public class PlaneHealth : MonoBehaviour
 		// it to one.
 		if (health < 1000 && !isBodyDamaged)
 		{
-			var damageSystemBody = Instantiate(damageSmoke, engine.position, transform.rotation) as ParticleSystem;
+			var damageSystemBody = Instantiate(damageSmoke, engine.position, transform.rotation);
 
 			damageSystemBody.transform.parent = transform;
 			damageSystemBody.transform.Rotate(new Vector3(0, 180, 0));
@@ -76,15 +69,7 @@ public class PlaneHealth : MonoBehaviour
 
 	public void destroy()
 	{
-		var script = detenator.GetComponent<Detonator>();
-
-		var range = script.size / 3;
-		
-		Vector3 explosionPos = transform.position + (Vector3.Scale(transform.position.normalized, new Vector3(range, range, range)));
-
-		GameObject newDetonator = (GameObject) Instantiate(detenator, transform.position, Quaternion.identity);
-		
-		script = newDetonator.GetComponent<Detonator>();
+		Instantiate(detenator, transform.position, Quaternion.identity);
 
 		// Destroy takes effect at the end of the frame, so the level is still notified below.
 		Destroy(gameObject);
@@ -99,7 +84,7 @@ public class PlaneHealth : MonoBehaviour
 	{
 		health -= damage;
 
-		ParticleSystem damageSystem = Instantiate(damageSmokeWing, collisionPoint, transform.rotation) as ParticleSystem;
+		ParticleSystem damageSystem = Instantiate(damageSmokeWing, collisionPoint, transform.rotation);
 		damageSystem.transform.parent = transform;
 		damageSystem.transform.Rotate(new Vector3(0, 180, 0));
 		

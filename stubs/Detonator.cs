@@ -1,5 +1,5 @@
-// Stand-in for the Detonator explosion asset (outside code that can't be had here): the size that
-// PlaneHealth reads, and one log line of the explosion when a clone starts.
+// Stand-in for the Detonator explosion asset (outside code that can't be had here): one log line
+// of the explosion, with its size, when a clone starts.
 using UnityEngine;
 
 public class Detonator : MonoBehaviour

@@ -18,14 +18,14 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => o != null && !o.destroyed;
 
         // Clones a GameObject, or a component's GameObject and returns the clone's matching component.
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            var source = original as GameObject ?? ((Component)original).gameObject;
+            var source = original as GameObject ?? (original as Component).gameObject;
             var clone = Clone(source, null);
             clone.transform.position = position;
             clone.transform.rotation = rotation;
-            if (original is GameObject) return clone;
-            return clone.components[source.components.IndexOf((Component)original)];
+            if (original is GameObject) return (T)(Object)clone;
+            return (T)(Object)clone.components[source.components.IndexOf(original as Component)];
         }
 
         static GameObject Clone(GameObject source, Transform parent)

@@ -9,6 +9,8 @@ namespace UnityEngine
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
+        public static Vector3 zero => new Vector3(0, 0, 0);
+
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -17,16 +19,6 @@ namespace UnityEngine
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
 
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-        public Vector3 normalized
-        {
-            get
-            {
-                var m = (float)Math.Sqrt(x * x + y * y + z * z);
-                return m > 1e-5f ? this * (1 / m) : new Vector3();
-            }
-        }
 
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
