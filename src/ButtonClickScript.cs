@@ -34,8 +34,6 @@ public class ButtonClickScript : MonoBehaviour
         }
     }
 
-    float timer = 0.0f;
-
     /// <summary>
     /// Toggles between the two level pages and shows only the arrow that leads to the hidden page.
     /// It then refreshes the lock icons under the whole pages object.
@@ -117,7 +115,7 @@ public class ButtonClickScript : MonoBehaviour
                 {
                     numbers1 = hashids.Decode(inputs[0].text);
                 }
-                catch (Exception ex) {
+                catch (Exception) {
                     dialogError.transform.Find("Message").gameObject.GetComponent<Text>().text = messages[0];
                     dialogError.SetActive(true);
                     ignoreError = true;
@@ -131,7 +129,7 @@ public class ButtonClickScript : MonoBehaviour
                 {
                     numbers2 = hashids.Decode(inputs[1].text);
                 }
-                catch (Exception ex) {
+                catch (Exception) {
                     dialogError.transform.Find("Message").gameObject.GetComponent<Text>().text = messages[1];
                     dialogError.SetActive(true);
                     ignoreError = true;
@@ -310,32 +308,32 @@ public class ButtonClickScript : MonoBehaviour
     /// Price is 1,500,000 per index, so gun 2 costs 3,000,000 and gun 3 costs 4,500,000. Buy is
     /// enabled only when saved money is at least that price.
     /// </summary>
-    private void checkWeaponActivation(int indx, GameObject gameObject) {
+    private void checkWeaponActivation(int indx, GameObject pages) {
         if (isWeaponUnlocked(indx))
         {
-            gameObject.transform.Find("Play").gameObject.SetActive(true);
-            gameObject.transform.Find("Buy").gameObject.SetActive(false);
-            gameObject.transform.Find("Unlock").gameObject.SetActive(false);
-            gameObject.transform.Find("Price").gameObject.SetActive(false);
+            pages.transform.Find("Play").gameObject.SetActive(true);
+            pages.transform.Find("Buy").gameObject.SetActive(false);
+            pages.transform.Find("Unlock").gameObject.SetActive(false);
+            pages.transform.Find("Price").gameObject.SetActive(false);
         }
         else
         {
-            gameObject.transform.Find("Play").gameObject.SetActive(false);
-            gameObject.transform.Find("Buy").gameObject.SetActive(true);
-            gameObject.transform.Find("Unlock").gameObject.SetActive(true);
-            gameObject.transform.Find("Price").gameObject.SetActive(true);
-            gameObject.transform.Find("Price").gameObject.GetComponentInChildren<Text>().text = 100000 * indx * 15 + string.Empty;
+            pages.transform.Find("Play").gameObject.SetActive(false);
+            pages.transform.Find("Buy").gameObject.SetActive(true);
+            pages.transform.Find("Unlock").gameObject.SetActive(true);
+            pages.transform.Find("Price").gameObject.SetActive(true);
+            pages.transform.Find("Price").gameObject.GetComponentInChildren<Text>().text = 100000 * indx * 15 + string.Empty;
             if (int.Parse(PlayerPrefs.GetString("money", "0")) < 100000 * indx * 15)
             {
                 // Only this branch checks for the Selectable; the else branch assumes it is
                 // present.
-                if (gameObject.transform.Find("Buy").gameObject.GetComponent<Selectable>())
+                if (pages.transform.Find("Buy").gameObject.GetComponent<Selectable>())
                 {
-                    gameObject.transform.Find("Buy").gameObject.GetComponent<Selectable>().interactable = false;
+                    pages.transform.Find("Buy").gameObject.GetComponent<Selectable>().interactable = false;
                 }
             }
             else {
-                gameObject.transform.Find("Buy").gameObject.GetComponent<Selectable>().interactable = true;
+                pages.transform.Find("Buy").gameObject.GetComponent<Selectable>().interactable = true;
             }
         }
     }
@@ -380,7 +378,7 @@ public class ButtonClickScript : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("weapon" + indx))
         {
-            return PlayerPrefs.GetInt("weapon" + indx) == 1 ? true : false;
+            return PlayerPrefs.GetInt("weapon" + indx) == 1;
         }
         return indx == 1;
     }
@@ -420,7 +418,7 @@ public class ButtonClickScript : MonoBehaviour
 
             menu.transform.Find("StartMenu").gameObject.SetActive(false);
         }
-        catch (Exception ex)
+        catch (Exception)
         {
       
         }
