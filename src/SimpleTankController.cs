@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public partial class SimpleTankController : MonoBehaviour
+public class SimpleTankController : MonoBehaviour
 {
     public float forwardRate;
     public float turnRate;
